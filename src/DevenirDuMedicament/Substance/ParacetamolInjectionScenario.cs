@@ -1,0 +1,105 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+namespace DevenirDuMedicament.Substance
+{
+    /// <summary>
+    /// Same model as morphine injection, with a 120-minute elimination half-life.
+    /// </summary>
+    public class ParacetamolInjectionScenario : GalenicScenario
+    {
+        public ParacetamolInjectionScenario() :
+            base(GalenicForm.Intravenous_Injection, DrugType.Patarémacol, OrganType.Circulation, 0, 120, 0)
+        {
+        }
+
+        float Calc_e_elim(float time)
+        {
+            if (time > 0)
+            {
+                // Returns the remaining fraction in 0..1. Example: at 120 minutes, 0.5.
+                return Mathf.Exp(-Ln2 / halfLifeElimination * time);
+            }
+            return 0;
+        }
+
+        public override float TotalPercentageAbsorbed(float time, bool rounded = true)
+        {
+            if (time > 0)
+            {
+                return 100;
+            }
+            return 0;
+        }
+
+        public override float TotalPercentageDegraded(float time, bool rounded = true)
+        {
+            return 0;
+        }
+
+        public override float TotalPercentageReleased(float time, bool rounded = true)
+        {
+            if (time > 0)
+            {
+                return 100;
+            }
+
+            return 0;
+        }
+
+        public override float TotalPercentageEliminated(float time, bool rounded = true)
+        {
+            if (time > 0)
+            {
+                var res = 100 * (1 - Calc_e_elim(time));
+                return rounded ? Mathf.Round(res) : res;
+            }
+            return 0;
+        }
+
+        public override int TotalParticleEliminatedUrinary(int time)
+        {
+            var eliminatedTotal = TotalParticleEliminated(time);
+            // The eliminated fraction is applied twice: the particle total is multiplied again by
+            // the percentage/100 before the 90% split. Example: at 120 minutes, 25 × 0.5 × 0.9
+            // gives 11.
+            return Mathf.RoundToInt(eliminatedTotal * (TotalPercentageEliminated(time)/100) * 0.9f);
+        }
+
+        public override int TotalParticleEliminatedFecal(int time)
+        {
+            var eliminatedTotal = TotalParticleEliminated(time);
+            return Mathf.RoundToInt(eliminatedTotal * (TotalPercentageEliminated(time) / 100) * 0.1f);
+        }
+
+        protected override void PrecomputeParticleLifeIteration(
+            int time,
+            List<Particle> hidden, List<Particle> stomach, List<Particle> liver, List<Particle> circulation, List<Particle> kidneys, List<Particle> bladder,
+                    List<Particle> colon, List<Particle> rectumElim, List<Particle> rectumRelease,
+                    int release, int absorb, int degrade, int elimUrinary, int elimFecal)
+        {
+            // All particles enter circulation together at minute 1, before any elimination that
+            // minute.
+            Enumerable.ToList(Enumerable.Range(0, release)).ForEach(i => {
+                if (hidden.Count > 0)
+                {
+                    AddLifeStep(hidden, circulation, 1, OrganType.Circulation, time);
+                }
+            });
+            Enumerable.ToList(Enumerable.Range(0, elimUrinary)).ForEach(i => {
+                if (circulation.Count > 0)
+                {
+                    AddLifeStep(circulation, bladder, 1, OrganType.Bladder, time);
+                }
+            });
+            Enumerable.ToList(Enumerable.Range(0, elimFecal)).ForEach(i => {
+                if (circulation.Count > 0)
+                {
+                    AddLifeStep(circulation, colon, 1, OrganType.Colon, time);
+                }
+            });
+        }
+    }
+}

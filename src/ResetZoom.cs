@@ -1,0 +1,9 @@
+public class ResetZoom : Resetable
+{
+    public override void ResetElement(bool resetAll)
+    {
+        if(SkipAction(resetAll)) return;
+        // Only zeroes the increment. The position follows on the next Update.
+        GetComponent<ScrollWheelOrganZoom>().ResetZoom();
+    }
+}
