@@ -184,7 +184,7 @@ public class EndScreen : MonoBehaviour
     private void SetGalenicFormResume()
     {
         HideAllResume();
-        if (_userParams.drugType == DrugType.Paracetamol)
+        if (_userParams.drugType == DrugType.Patarémacol)
         {
 	        switch (_userParams.galenicForm)
 	        {
@@ -309,7 +309,7 @@ public class EndScreen : MonoBehaviour
     /// </summary>
     private void SetAudioClip()
     {
-        if (_userParams.drugType == DrugType.Paracetamol)
+        if (_userParams.drugType == DrugType.Patarémacol)
         {
 	        switch (_userParams.galenicForm)
 	        {

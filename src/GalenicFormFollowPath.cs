@@ -43,7 +43,7 @@ public class GalenicFormFollowPath : MonoBehaviour
 		// after it.
 		ResetAtStart();
 		
-		if (SimuManager.Instance.userMainBoardParams.drugType == DrugType.Paracetamol)
+		if (SimuManager.Instance.userMainBoardParams.drugType == DrugType.Patarémacol)
 		{
 			_travelTime = _timeToExitStomachPata;
 		}

@@ -312,7 +312,7 @@ public class MainBoard : MonoBehaviour
         _screenToOpen?.SetActive(true);
         // Popups during the animation are shown only outside classroom entry.
         SimuManager.Instance.showPopupDuringAnimation =
-            SimuManager.Instance.entryType == EntryType.classroom ? false : true;
+            SimuManager.Instance.entryType == EntryType.Class ? false : true;
     }
     
     /// <summary>

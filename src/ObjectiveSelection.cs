@@ -54,7 +54,7 @@ public class ObjectiveSelection : MonoBehaviour
    /// </summary>
    private void OpenMainBoard()
    {
-      if (SimuManager.Instance.entryType == EntryType.classroom)
+      if (SimuManager.Instance.entryType == EntryType.Class)
       {
          _mainBoardClassEntry.SetActive(true);
       }

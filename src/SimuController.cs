@@ -65,8 +65,8 @@ public class SimuController : MonoBehaviour
         // Popups start only when enabled in SimuManager. A form without a case starts none.
         if (SimuManager.Instance.showPopupDuringAnimation)
         {
-            // Any drug other than Pataremacol uses the Phormine arrays.
-            if (SimuManager.Instance.userMainBoardParams.drugType == DrugType.Pataremacol)
+            // Any drug other than Patarémacol uses the Phormine arrays.
+            if (SimuManager.Instance.userMainBoardParams.drugType == DrugType.Patarémacol)
             {
                 switch (SimuManager.Instance.userMainBoardParams.galenicForm)
                 {
@@ -107,8 +107,8 @@ public class SimuController : MonoBehaviour
 
     private void SelectInitializer()
     {
-        // Any drug other than Pataremacol uses the Phormine paths.
-        if (SimuManager.Instance.userMainBoardParams.drugType == DrugType.Pataremacol)
+        // Any drug other than Patarémacol uses the Phormine paths.
+        if (SimuManager.Instance.userMainBoardParams.drugType == DrugType.Patarémacol)
         {
             switch (SimuManager.Instance.userMainBoardParams.galenicForm)
             {

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class DefinitionData
+{
+    public string Key;
+    public string Description;
+}

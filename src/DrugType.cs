@@ -1,0 +1,5 @@
+public enum DrugType
+{
+    Patarémacol,
+    Phormine
+}

@@ -1,0 +1,5 @@
+public enum EntryType
+{
+    Class,
+    Free
+}

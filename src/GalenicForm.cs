@@ -1,0 +1,9 @@
+public enum GalenicForm
+{
+    None,
+    Tablet,
+    Gastro_Resistant_Tablet,
+    Intravenous_Injection,
+    Suppository,
+    Oral_Solution
+}

@@ -1,0 +1,8 @@
+using System;
+
+public interface ITabs
+{
+    int TabCount();
+    int SelectedTab();
+    event Action OnSelectedChanged;
+}

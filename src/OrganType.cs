@@ -1,0 +1,11 @@
+public enum OrganType
+{
+    None,
+    Stomach,
+    Circulation,
+    Liver,
+    Bladder,
+    Colon,
+    Rectum,
+    Lib
+}

@@ -1,0 +1,7 @@
+public enum ParticleState
+{
+    Liberated,
+    Absorbed,
+    Degraded,
+    Eliminated
+}
