@@ -85,7 +85,7 @@ namespace DevenirDuMedicament.Substance
 
         public override int TotalParticleEliminatedUrinary(int time)
         {
-            return Mathf.RoundToInt(TotalParticleEliminated(time) * 0.7f);
+            return Mathf.RoundToInt(TotalParticleEliminated(time) * 0.8f);
         }
 
         public override int TotalParticleEliminatedFecal(int time)
