@@ -153,6 +153,7 @@ public class MainBoard : MonoBehaviour
     {
         _simuManager.userMainBoardParams.galenicForm = galenicForm;
         _hasSelectGalenicForm = true;
+        CheckParams();
     }
 
     /// <summary>

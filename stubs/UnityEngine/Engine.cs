@@ -112,7 +112,7 @@ namespace UnityEngine
 
         internal static void LogException(Exception e)
         {
-            string where = e.StackTrace?.Split('\n').FirstOrDefault()?.Trim();
+            string where = e.StackTrace?.Split('\n').FirstOrDefault(l => !l.Contains(" System."))?.Trim();
             Debug.LogError($"{e.GetType().Name}: {e.Message} {where}");
         }
 
@@ -130,13 +130,21 @@ namespace UnityEngine
                 b.awoken = true;
                 Call(b, "Awake");
             }
-            if (b && b.enabled && b.gameObject.activeInHierarchy) Call(b, "OnEnable");
+            if (b && b.enabled && b.gameObject.activeInHierarchy) SetEnabled(b, true);
+        }
+
+        /// <summary>OnEnable and OnDisable come in turn, each once, however the change came about.</summary>
+        private static void SetEnabled(MonoBehaviour b, bool on)
+        {
+            if (b.enableCalled == on) return;
+            b.enableCalled = on;
+            Call(b, on ? "OnEnable" : "OnDisable");
         }
 
         internal static void EnabledChanged(Behaviour c)
         {
             if (loading || !(c is MonoBehaviour b) || !b.awoken || !b.gameObject.activeInHierarchy) return;
-            Call(b, b.enabled ? "OnEnable" : "OnDisable");
+            SetEnabled(b, b.enabled);
         }
 
         /// <summary>Wakes or puts to sleep the part of the hierarchy whose activeInHierarchy changed.</summary>
@@ -145,7 +153,7 @@ namespace UnityEngine
             bool now = go.activeInHierarchy;
             if (loading || now == wasActive) return;
             if (now) Activate(go);
-            else Deactivate(go);
+            else Deactivate(go, true);
         }
 
         private static void Activate(GameObject go)
@@ -156,13 +164,14 @@ namespace UnityEngine
             foreach (var child in go.transform.children.ToList()) Activate(child.gameObject);
         }
 
-        private static void Deactivate(GameObject go)
+        /// <summary>The object that was switched off itself is no longer activeSelf; its inactive children were already asleep.</summary>
+        private static void Deactivate(GameObject go, bool switchedOff = false)
         {
-            if (!go.activeSelf) return;
+            if (!go.activeSelf && !switchedOff) return;
             foreach (var b in go.components.OfType<MonoBehaviour>().ToList())
             {
                 b.StopAllCoroutines();
-                if (b.awoken && b.enabled && !b.destroyed) Call(b, "OnDisable");
+                if (!b.destroyed) SetEnabled(b, false);
             }
             foreach (var child in go.transform.children.ToList()) Deactivate(child.gameObject);
         }
@@ -244,7 +253,7 @@ namespace UnityEngine
                 if (c is MonoBehaviour b)
                 {
                     b.StopAllCoroutines();
-                    if (b.awoken && b.enabled && b.gameObject.activeInHierarchy) Call(b, "OnDisable");
+                    SetEnabled(b, false);
                     if (b.awoken) Call(b, "OnDestroy");
                 }
                 c.gameObject.components.Remove(c);
