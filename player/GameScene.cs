@@ -326,6 +326,7 @@ public static class GameScene
         Button("ConfirmBackButton", warning, "Revenir au tableau", controller.BackToMainBoard);
         Button("CancelBackButton", warning, "Continuer", () => warning.SetActive(false));
         Button("BackButton", animation, "Retour", controller.ShowQuitWarning);
+        Set(controller, "_warningQuitPopup", warning);
         Reset<ResetActiveState>(warning, true, "_isActiveByDefault", false);
         return controller;
     }

@@ -119,6 +119,8 @@ public static class Program
             if (toggle) parts.Append(toggle.isOn ? " [on]" : " [off]");
             var image = go.GetComponent<Image>();
             if (image && image.enabled && image.sprite) parts.Append($" <{image.sprite.name}>");
+            var renderer = go.GetComponent<Renderer>();
+            if (renderer && !go.GetComponent<Particle>()) parts.Append(renderer.enabled ? " (visible)" : " (hidden)");
             var line = go.GetComponent<Polyline>();
             if (line) parts.Append($" {line.Count} points");
             var initializer = go.GetComponent<ParticleInitializer>();
