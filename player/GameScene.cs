@@ -60,7 +60,7 @@ public static class GameScene
         // Entry
         var entrySelection = Add<EntrySelection>(entry);
         Text("EntryTitle", entry, "Le devenir du médicament");
-        Button("ClassEntryButton", entry, "Entrée classe", () =>
+        var classEntry = Button("ClassEntryButton", entry, "Entrée classe", () =>
         {
             entrySelection.OnSelectClassEntry();
             entry.SetActive(false);
@@ -73,8 +73,15 @@ public static class GameScene
             objectives.SetActive(true);
             welcome.SetActive(true);
         });
+        Add<SelecteMe>(classEntry.gameObject);
+        Add<LinkOpener>(Text("CreditsText", entry,
+            "En savoir plus : <link=https://fr.wikipedia.org/wiki/Pharmacocin%C3%A9tique>la pharmacocinétique</link>").gameObject);
+        Add<MailOpener>(Text("ContactText", entry, "<link=contact@devenir-du-medicament.fr>Nous écrire</link> ou " +
+            "<link=https://fr.wikipedia.org/wiki/M%C3%A9dicament>lire</link>").gameObject, "_mailBody", "Bonjour,");
+
         var welcomeContent = Obj("WelcomeContent", welcome, false);
         Text("WelcomeText", welcomeContent, "Bienvenue ! Choisis un objectif, puis prescris un médicament.");
+        BuildPages(welcomeContent);
         Button("WelcomeCloseButton", welcomeContent, "OK", () => welcome.SetActive(false));
         Add<FreeEntryWlelcomePopup>(welcome, "_content", welcomeContent);
 
@@ -88,6 +95,7 @@ public static class GameScene
 
         BuildBoard(classBoard, resume);
         BuildBoard(freeBoard, resume);
+        BuildDefinitions(canvas);
         BuildResume(resume, animation);
         var simuController = BuildAnimation(animation, preConclusion);
         BuildPreConclusion(preConclusion, animation, end);
@@ -125,11 +133,12 @@ public static class GameScene
         Add<Animator>(start.gameObject);
         Add<Image>(start.gameObject);
         var overdose = Obj("OverdosePopup", board, false);
-        var alert = Button("AlertButton", board, "Attention : surdosage", () => overdose.SetActive(true), false);
+        var overdoseInOut = Add<Popup_In_Out>(overdose, "_target", overdose.transform);
+        var alert = Button("AlertButton", board, "Attention : surdosage", overdoseInOut.PopIn, false);
         Add<OverdoseWarningPopup>(overdose,
             "_pataText", Text("OverdosePataText", overdose, "Au-delà de 1000 mg de Patarémacol, le patient risque un surdosage."),
             "_phorText", Text("OverdosePhorText", overdose, "Au-delà de 100 mg de Phormine, le patient risque un surdosage."));
-        Button("OverdoseCloseButton", overdose, "Modifier la dose", () => overdose.SetActive(false));
+        Set(overdoseInOut, "_closeButton", Button("OverdoseCloseButton", overdose, "Modifier la dose", overdoseInOut.PopOut));
         Set(mainBoard, "_objectivesDescription", descriptions, "_doseSlider", slider, "_doseText", doseText,
             "_massicConcentration", concentration, "_doseTextBaseColor", Color.black, "_startButton", start,
             "_alertButton", alert.gameObject, "_screenToOpen", resume, "_alertPopup", overdose);
@@ -161,9 +170,18 @@ public static class GameScene
             "_pataDoseClips", Enumerable.Range(1, 15).Select(i => Clip($"{i * 100} mg")).ToArray(),
             "_phorDoseClips", Enumerable.Range(1, 15).Select(i => Clip($"{i * 10} mg")).ToArray(),
             "_audioSources", new[] { Add<AudioSource>(audio), Add<AudioSource>(audio) });
+        var glossary = Text("GlossaryText", resume,
+            "Une <link=galenicform>forme galénique</link> associe le PA à un <link=excipient>excipient</link>.");
+        Add<ClickableText>(glossary.gameObject);
+        Add<SelectableTextButton>(Obj("GalenicFormWord", glossary.gameObject), "_targetText", glossary, "_tagInText", "galenicform");
+        Add<SelectableTextButton>(Obj("ExcipientWord", glossary.gameObject), "_targetText", glossary, "_tagInText", "excipient");
         Button("NarrationButton", resume, "Écouter", mainBoardResume.PlayResumeAudioClip);
+        var fadeImage = Image("FadeImage", resume.transform.parent.gameObject, Sprite("fade"), false);
+        var fade = Add<BasicFade>(Obj("Fade", resume.transform.parent.gameObject), "_fadeImage", fadeImage,
+            "_startColor", Color.black, "_targetColor", new Color(0, 0, 0, 0));
         Button("StartAnimationButton", resume, "Lancer l'animation", () =>
         {
+            fade.Fade();
             resume.SetActive(false);
             animation.SetActive(true);
         });
@@ -189,7 +207,17 @@ public static class GameScene
             "_eliminatedValue", Text("EliminatedText", animation, ""), "_eliminatedSlider", Slider("EliminatedSlider", animation, 0, 1, false),
             "_preConclusion", preConclusion);
 
-        // The graph
+        // The sliders and the graph, as two tabs
+        var tabs = Obj("ViewTabs", animation);
+        ((RectTransform)tabs.transform).rect = new Rect(0, 0, 200, 40);
+        var background = Image("ViewTabsBackground", tabs);
+        ((RectTransform)background.transform).rect = new Rect(0, 0, 200, 40);
+        var hover = Obj("ViewTabsHover", tabs, false);
+        var radiobox = Add<SlidingRadiobox>(tabs, "_background", background, "_slidingElement", Image("ViewTabsSlider", tabs),
+            "_stepCount", 2, "_slidingIcons", new[] { Image("SlidersTabIcon", tabs, Sprite("sliders")), Image("GraphTabIcon", tabs, Sprite("graph")) },
+            "_hoverElement", hover.transform, "_selectionBackground", Image("ViewTabsSelection", tabs, null, false));
+        radiobox.OnSelectedChanged += () => view.SwapBetweenSliderAndGraph(radiobox.SelectedTab() == 0);
+        Reset<ResetSlidingRadiobox>(tabs, true);
         var graph = Obj("Graph", animation);
         ((RectTransform)graph.transform).rect = new Rect(0, 0, 600, 300);
         var lines = new[] { "LiberatedLine", "AbsorbedLine", "DegradedLine", "EliminatedLine" }
@@ -197,6 +225,13 @@ public static class GameScene
         foreach (var line in lines) Reset<ResetGraph>(line.gameObject, true);
         Set(view, "_liberatedLine", lines[0], "_absorbedLine", lines[1], "_degradedLine", lines[2], "_eliminatedLine", lines[3],
             "_mgMiddleDoseText", Text("MgMiddle", graph, ""), "_mgMaxDoseText", Text("MgMax", graph, ""), "_graphArea", graph.transform);
+        var slidersPanel = Obj("SlidersPanel", animation);
+        foreach (var name in new[] { "LiberatedText", "LiberatedSlider", "AbsorbedText", "AbsorbedSlider", "AbsorbedMax",
+                     "DegradedText", "DegradedSlider", "DegradedMax", "EliminatedText", "EliminatedSlider" })
+            Engine.Subtree(animation).First(g => g.name == name).transform.SetParent(slidersPanel.transform);
+        Add<CanvasGroupTabs>(tabs, "_canvasGroup", new[] { Add<CanvasGroup>(slidersPanel), Add<CanvasGroup>(graph) });
+        Add<TabsGameObjectActivator>(tabs, "_gameObjects", new[] { Text("SlidersTabTitle", tabs, "Quantités").gameObject,
+            Text("GraphTabTitle", tabs, "Courbes", false).gameObject });
         var graduations = Obj("Graduations", graph);
         graduations.tag = "Dash";
         for (int i = 0; i < 24; i++) Obj("Dash" + i, graduations).tag = "Dash";
@@ -283,6 +318,8 @@ public static class GameScene
             toggle.onValueChanged.AddListener(on => { if (on) SimuManager.Instance.SetSpeed(speed); });
             speedGroup.togglez.Add(toggle);
         }
+        Add<Animator>(speedGroup.togglez[0].gameObject);
+        Add<ToggleCheat>(speedGroup.togglez[0].gameObject);
         var playPauseAnimation = Add<PlayPauseAnimation>(playPause, "_playToggle", play, "_pauseToggle", pause, "_normalSpeedToggle", speedGroup.togglez[0]);
         play.onValueChanged.AddListener(on =>
         {
@@ -305,8 +342,21 @@ public static class GameScene
 
         Button("OrganViewButton", animation, "Vue des organes", controller.ShowOrganicView);
         Button("CompartmentViewButton", animation, "Vue compartimentale", controller.ShowCompartmentalView);
-        Add<Toggle>(Obj("BloodVesselsToggle", animation), "m_IsOn", true).onValueChanged.AddListener(controller.BloodVesselsState);
-        Add<Toggle>(Obj("OrgansToggle", animation), "m_IsOn", true).onValueChanged.AddListener(organViewScript.ShowOrHideOrgan);
+        var vesselsSwitch = Obj("BloodVesselsSwitch", animation);
+        ((RectTransform)vesselsSwitch.transform).rect = new Rect(0, 0, 60, 30);
+        var circle = Image("BloodVesselsSwitchCircle", vesselsSwitch);
+        ((RectTransform)circle.transform).rect = new Rect(0, 0, 30, 30);
+        var checkbox = Add<DevenirDuMedicament.UI.SlidingCheckbox>(vesselsSwitch, "_slidingCircle", circle,
+            "_slidingLeftIcon", Image("BloodVesselsShownIcon", vesselsSwitch, Sprite("vessels shown")),
+            "_slidingRightIcon", Image("BloodVesselsHiddenIcon", vesselsSwitch, Sprite("vessels hidden")),
+            "_selectionBackground", Image("BloodVesselsSwitchSelection", vesselsSwitch, null, false));
+        Event(checkbox, "_toogleToLeft").AddListener(() => controller.BloodVesselsState(true));
+        Event(checkbox, "_toogleToRight").AddListener(() => controller.BloodVesselsState(false));
+        Reset<ResetSlidingCheckbox>(vesselsSwitch, true);
+        var organsToggle = Obj("OrgansToggle", animation);
+        Add<CustomToggle>(organsToggle, "m_IsOn", true, "_offBg", Obj("OrgansToggleOff", organsToggle, false),
+            "_onBg", Obj("OrgansToggleOn", organsToggle), "_name", Text("OrgansToggleLabel", organsToggle, "Organes"),
+            "_offColor", Color.black, "_onColor", Color.white).onValueChanged.AddListener(organViewScript.ShowOrHideOrgan);
 
         // The legend filters the particles of one state while hovered
         var legend = Obj("Legend", animation);
@@ -460,6 +510,40 @@ public static class GameScene
         Button("RedoButton", end, "Refaire l'animation", endScreen.Redo);
         Button("ResetSceneButton", end, "Recommencer", endScreen.ResetScene);
         Button("QuitAppButton", end, "Quitter", () => SimuManager.Instance.QuitApp());
+    }
+
+    static UnityEngine.Events.UnityEvent Event(Object target, string field) =>
+        (UnityEngine.Events.UnityEvent)target.GetType().GetField(field, System.Reflection.BindingFlags.Instance
+            | System.Reflection.BindingFlags.NonPublic).GetValue(target);
+
+    /// <summary>A glossary: definitions and the popup they open in; the galenic form's leads to the excipient's.</summary>
+    static void BuildDefinitions(GameObject canvas)
+    {
+        var popup = Obj("DefinitionPopup", canvas, false);
+        var panel = Add<PopupPanel>(popup, "_description", Text("DefinitionText", popup, ""));
+        Set(panel, "_closeButton", Button("DefinitionCloseButton", popup, "Fermer", panel.ClosePopup));
+        Add<DefinitionController>(Obj("Definitions", canvas), "_popup", panel, "_definitions", new[]
+        {
+            new DefinitionData { Key = "galenicform", Description = "Forme galénique : la forme sous laquelle le PA est présenté (comprimé, gélule, suppositoire...)." },
+            new DefinitionData { Key = "excipient", Description = "Excipient : substance sans effet qui accompagne le PA dans le médicament." },
+            new DefinitionData { Key = "pa", Description = "PA : le principe actif, la substance qui soigne." },
+        });
+    }
+
+    /// <summary>Pages of help in the welcome popup, with their dots and buttons.</summary>
+    static void BuildPages(GameObject parent)
+    {
+        var pages = Obj("HelpPages", parent);
+        var texts = Obj("HelpTexts", pages);
+        Texts(texts, "HelpPage", "1. Choisis un objectif.", "2. Choisis le médicament, sa forme et sa dose.", "3. Observe le devenir du médicament.");
+        var prefabs = Obj("PagePrefabs", parent, false);
+        var dot = Image("PageDot", prefabs);
+        Add<SimpleSpriteToggle>(dot.gameObject, "_activeSprite", Sprite("dot on"), "_inactiveSprite", Sprite("dot off"));
+        var textPage = Add<TextPage>(pages, "_textesContainer", texts.transform, "_pageCircleContainer", Obj("PageDots", pages).transform,
+            "_pageCirclePrefab", dot.GetComponent<SimpleSpriteToggle>(), "_currentPageIndex", Text("CurrentPage", pages, ""),
+            "_maxPageIndex", Text("MaxPage", pages, ""));
+        Button("PreviousPageButton", pages, "<", textPage.PreviousPage);
+        Button("NextPageButton", pages, ">", textPage.NextPage);
     }
 
     static IEnumerable<T> GetComponentsInChildrenAll<T>(this GameObject go) =>

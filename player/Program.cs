@@ -39,6 +39,7 @@ public static class Program
     {
         Application.OnQuit += () => quit = true;
         SceneManager.RegisterBuilder(0, GameScene.Build);
+        SceneManager.RegisterBuilder(1, FormulaScene.Build);
         SceneManager.LoadScene(0);
         Engine.RunFrame();
     }
@@ -119,8 +120,9 @@ public static class Program
             if (toggle) parts.Append(toggle.isOn ? " [on]" : " [off]");
             var image = go.GetComponent<Image>();
             if (image && image.enabled && image.sprite) parts.Append($" <{image.sprite.name}>");
+            if (EventSystem.current && EventSystem.current.currentSelectedGameObject == go) parts.Append(" (selected)");
             var renderer = go.GetComponent<Renderer>();
-            if (renderer && !go.GetComponent<Particle>()) parts.Append(renderer.enabled ? " (visible)" : " (hidden)");
+            if (renderer && !renderer.enabled && !go.GetComponent<Particle>()) parts.Append(" (hidden)");
             var line = go.GetComponent<Polyline>();
             if (line) parts.Append($" {line.Count} points");
             var initializer = go.GetComponent<ParticleInitializer>();
