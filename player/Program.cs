@@ -119,7 +119,7 @@ public static class Program
             var toggle = go.GetComponent<Toggle>();
             if (toggle) parts.Append(toggle.isOn ? " [on]" : " [off]");
             var image = go.GetComponent<Image>();
-            if (image && image.enabled && image.sprite) parts.Append($" <{image.sprite.name}>");
+            if (image && image.enabled && image.sprite && image.color.a > 0) parts.Append($" <{image.sprite.name}>");
             if (EventSystem.current && EventSystem.current.currentSelectedGameObject == go) parts.Append(" (selected)");
             var renderer = go.GetComponent<Renderer>();
             if (renderer && !renderer.enabled && !go.GetComponent<Particle>()) parts.Append(" (hidden)");
