@@ -58,6 +58,8 @@ public static class GameScene
         var end = Obj("EndScreen", canvas, false);
 
         // Entry
+        var welcomeContent = Obj("WelcomeContent", welcome, false);
+        var welcomeInOut = Add<Popup_In_Out>(welcome, "_background", Image("WelcomeBackground", welcome), "_target", welcomeContent.transform);
         var entrySelection = Add<EntrySelection>(entry);
         Text("EntryTitle", entry, "Le devenir du médicament");
         var classEntry = Button("ClassEntryButton", entry, "Entrée classe", () =>
@@ -71,7 +73,7 @@ public static class GameScene
             entrySelection.OnSelectFreeEntry();
             entry.SetActive(false);
             objectives.SetActive(true);
-            welcome.SetActive(true);
+            welcomeInOut.PopIn();
         });
         Add<SelecteMe>(classEntry.gameObject);
         Add<LinkOpener>(Text("CreditsText", entry,
@@ -79,10 +81,9 @@ public static class GameScene
         Add<MailOpener>(Text("ContactText", entry, "<link=contact@devenir-du-medicament.fr>Nous écrire</link> ou " +
             "<link=https://fr.wikipedia.org/wiki/M%C3%A9dicament>lire</link>").gameObject, "_mailBody", "Bonjour,");
 
-        var welcomeContent = Obj("WelcomeContent", welcome, false);
         Text("WelcomeText", welcomeContent, "Bienvenue ! Choisis un objectif, puis prescris un médicament.");
         BuildPages(welcomeContent);
-        Button("WelcomeCloseButton", welcomeContent, "OK", () => welcome.SetActive(false));
+        Set(welcomeInOut, "_closeButton", Button("WelcomeCloseButton", welcomeContent, "OK", welcomeInOut.PopOut));
         Add<FreeEntryWlelcomePopup>(welcome, "_content", welcomeContent);
 
         // Objectives
@@ -133,12 +134,11 @@ public static class GameScene
         Add<Animator>(start.gameObject);
         Add<Image>(start.gameObject);
         var overdose = Obj("OverdosePopup", board, false);
-        var overdoseInOut = Add<Popup_In_Out>(overdose, "_target", overdose.transform);
-        var alert = Button("AlertButton", board, "Attention : surdosage", overdoseInOut.PopIn, false);
+        var alert = Button("AlertButton", board, "Attention : surdosage", () => overdose.SetActive(true), false);
         Add<OverdoseWarningPopup>(overdose,
             "_pataText", Text("OverdosePataText", overdose, "Au-delà de 1000 mg de Patarémacol, le patient risque un surdosage."),
             "_phorText", Text("OverdosePhorText", overdose, "Au-delà de 100 mg de Phormine, le patient risque un surdosage."));
-        Set(overdoseInOut, "_closeButton", Button("OverdoseCloseButton", overdose, "Modifier la dose", overdoseInOut.PopOut));
+        Button("OverdoseCloseButton", overdose, "Modifier la dose", () => overdose.SetActive(false));
         Set(mainBoard, "_objectivesDescription", descriptions, "_doseSlider", slider, "_doseText", doseText,
             "_massicConcentration", concentration, "_doseTextBaseColor", Color.black, "_startButton", start,
             "_alertButton", alert.gameObject, "_screenToOpen", resume, "_alertPopup", overdose);
@@ -277,7 +277,8 @@ public static class GameScene
         var popup = Obj("InfoPopup", animation, false);
         var popupContent = Obj("InfoPopupContent", popup);
         var popupText = Text("InfoPopupText", popupContent, "");
-        var popInOut = Add<Popup_In_Out>(popup, "_background", Image("InfoPopupBackground", popup), "_target", popupContent.transform);
+        // No target: the panel's Show only activates it, so a shrunk content would stay shrunk.
+        var popInOut = Add<Popup_In_Out>(popup);
         var close = Button("InfoPopupCloseButton", popupContent, "Continuer", () =>
         {
             popInOut.PopOut();
@@ -342,7 +343,7 @@ public static class GameScene
 
         Button("OrganViewButton", animation, "Vue des organes", controller.ShowOrganicView);
         Button("CompartmentViewButton", animation, "Vue compartimentale", controller.ShowCompartmentalView);
-        var vesselsSwitch = Obj("BloodVesselsSwitch", animation);
+        var vesselsSwitch = Obj("BloodVesselsSwitch", organView);
         ((RectTransform)vesselsSwitch.transform).rect = new Rect(0, 0, 60, 30);
         var circle = Image("BloodVesselsSwitchCircle", vesselsSwitch);
         ((RectTransform)circle.transform).rect = new Rect(0, 0, 30, 30);

@@ -77,12 +77,20 @@ public class MainBoard : MonoBehaviour
 
     private void Subscribe()
     {
-        _doseSlider?.onValueChanged.AddListener(delegate (float arg0) { GetDose(); });
+        _doseSlider?.onValueChanged.AddListener(OnDoseChanged);
     }
     
+    /// <summary>
+    /// Removes the same listener that Subscribe added, so a hidden board no longer hears the slider.
+    /// </summary>
     private void UnSubscribe()
     {
-        _doseSlider?.onValueChanged.RemoveListener(delegate (float arg0) { GetDose(); });
+        _doseSlider?.onValueChanged.RemoveListener(OnDoseChanged);
+    }
+
+    private void OnDoseChanged(float value)
+    {
+        GetDose();
     }
     
     /******************************************************************************************************************/
