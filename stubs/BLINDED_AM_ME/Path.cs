@@ -8,7 +8,6 @@ namespace BLINDED_AM_ME
     {
         public Vector3 point;
 
-        public Path_Point() { }
         public Path_Point(Vector3 point) { this.point = point; }
     }
 
@@ -16,9 +15,6 @@ namespace BLINDED_AM_ME
     public class Path_Data
     {
         public List<Vector3> points = new List<Vector3>();
-
-        public Path_Data() { }
-        public Path_Data(List<Vector3> points) { this.points = points ?? new List<Vector3>(); }
 
         public float TotalDistance
         {

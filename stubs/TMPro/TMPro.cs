@@ -36,9 +36,6 @@ namespace TMPro
     public class TMP_TextInfo
     {
         /// <summary>The text with every &lt;...&gt; tag removed.</summary>
-        public string visibleText = "";
-        public int characterCount;
-        public int linkCount;
         public TMP_LinkInfo[] linkInfo = new TMP_LinkInfo[0];
 
         /// <summary>Reads &lt;link=ID&gt;...&lt;/link&gt; pairs (ID may be quoted); a new link or the end of the text closes an open one.</summary>
@@ -85,13 +82,7 @@ namespace TMPro
             }
             Close();
 
-            return new TMP_TextInfo
-            {
-                visibleText = visible.ToString(),
-                characterCount = visible.Length,
-                linkCount = links.Count,
-                linkInfo = links.ToArray(),
-            };
+            return new TMP_TextInfo { linkInfo = links.ToArray() };
         }
     }
 

@@ -8,7 +8,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.Out.WriteLine(message); }
-        public static void LogWarning(object message) { Console.Out.WriteLine("Warning: " + message); }
         public static void LogError(object message) { Console.Out.WriteLine("Error: " + message); }
     }
 
@@ -18,11 +17,8 @@ namespace UnityEngine
         public static event Action OnQuit;
 
         /// <summary>True once Quit was called.</summary>
-        public static bool isQuitting;
-
         public static void Quit()
         {
-            isQuitting = true;
             OnQuit?.Invoke();
         }
 

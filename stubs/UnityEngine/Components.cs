@@ -35,15 +35,11 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         public int samples { get; private set; }
-        public int channels { get; private set; }
         public int frequency { get; private set; }
-
-        /// <summary>Length in seconds.</summary>
-        public float length => frequency > 0 ? (float)samples / frequency : 0f;
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
-            return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+            return new AudioClip { name = name, samples = lengthSamples, frequency = frequency };
         }
     }
 
@@ -54,8 +50,6 @@ namespace UnityEngine
         [NonSerialized] private bool _playing;
 
         public bool isPlaying => _playing;
-
-        public void Play() { Start(clip, ""); }
 
         public void PlayOneShot(AudioClip clip) { Start(clip, ""); }
 
@@ -74,14 +68,11 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Records the triggers it is given, in order, and prints "Trigger NAME".</summary>
+    /// <summary>Prints "Trigger NAME".</summary>
     public class Animator : Behaviour
     {
-        public readonly List<string> triggers = new List<string>();
-
         public void SetTrigger(string name)
         {
-            triggers.Add(name);
             Console.Out.WriteLine("Trigger " + name);
         }
     }
