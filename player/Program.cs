@@ -37,6 +37,7 @@ public static class Program
     /// <summary>Registers the scenes and loads the first, as the player does on launch.</summary>
     public static void Start()
     {
+        quit = false;
         Application.OnQuit += () => quit = true;
         SceneManager.RegisterBuilder(0, GameScene.Build);
         SceneManager.RegisterBuilder(1, FormulaScene.Build);

@@ -101,8 +101,9 @@ public class PreConclusionScreen : MonoBehaviour
                     _experienceIsSuccess = false;
                     return;
                 case 3:
-                    // For objective 3, the two oral forms share the vomiting message.
+                    // For objective 3, the oral forms share the vomiting message.
                     if (SimuManager.Instance.userMainBoardParams.galenicForm == GalenicForm.Oral_Solution ||
+                        SimuManager.Instance.userMainBoardParams.galenicForm == GalenicForm.Tablet ||
                         SimuManager.Instance.userMainBoardParams.galenicForm == GalenicForm.Gastro_Resistant_Tablet)
                     {
                         _objectiveResultText?.SetText("L'objectif n'est pas atteint : la forme galénique choisie est contre-indiquée dans cette situation. En effet, le patient est pris de vomissements et risque d’éliminer le PA avant qu’il arrive dans la circulation sanguine et ait un effet pharmacologique.");

@@ -153,7 +153,7 @@ namespace UnityEngine
             bool now = go.activeInHierarchy;
             if (loading || now == wasActive) return;
             if (now) Activate(go);
-            else Deactivate(go, true);
+            else Deactivate(go);
         }
 
         private static void Activate(GameObject go)
@@ -164,10 +164,9 @@ namespace UnityEngine
             foreach (var child in go.transform.children.ToList()) Activate(child.gameObject);
         }
 
-        /// <summary>The object that was switched off itself is no longer activeSelf; its inactive children were already asleep.</summary>
-        private static void Deactivate(GameObject go, bool switchedOff = false)
+        /// <summary>Every script below that is still enabled is put to sleep, even one whose object a parent's OnDisable switched off.</summary>
+        private static void Deactivate(GameObject go)
         {
-            if (!go.activeSelf && !switchedOff) return;
             foreach (var b in go.components.OfType<MonoBehaviour>().ToList())
             {
                 b.StopAllCoroutines();
