@@ -13,35 +13,9 @@ using UnityEngine.UI;
 using Xunit;
 
 [Collection("Engine")]
-public class GameFlowTests : IDisposable
+public class GameFlowTests : SceneTest
 {
-    public GameFlowTests()
-    {
-        foreach (var g in Engine.AllObjects().Where(g => g.transform.parent == null).ToList()) UnityEngine.Object.Destroy(g);
-        Engine.RunFrame();
-        SimuManager.Instance = null;
-        StateChangeDistanceDatas.Instance = null;
-        ClearQuit();
-        Program.Start();
-    }
-
-    public void Dispose() => ClearQuit();
-
-    /// <summary>Program.Start doesn't clear a quit, after which `wait` runs no frame.</summary>
-    static void ClearQuit() => typeof(Program).GetField("quit", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-
     static SimuManager Simu => SimuManager.Instance;
-
-    static void Do(params string[] commands) => Array.ForEach(commands, Program.Run);
-
-    static string Printed(params string[] commands)
-    {
-        TextWriter console = Console.Out, output = new StringWriter();
-        Console.SetOut(output);
-        try { Do(commands); }
-        finally { Console.SetOut(console); }
-        return output.ToString();
-    }
 
     /// <summary>The line show prints for the object, unindented; null when not shown.</summary>
     static string Shown(string name) =>
@@ -51,10 +25,6 @@ public class GameFlowTests : IDisposable
 
     /// <summary>Which of PREFIX1..PREFIXn show prints.</summary>
     static int[] ShownOf(string prefix, int n) => Enumerable.Range(1, n).Where(i => Shown(prefix + i) != null).ToArray();
-
-    static T Find<T>(string name) where T : Component => SceneKit.Find<T>(name);
-
-    static bool Active(string name) => Engine.AllObjects().Any(g => g.name == name && g.activeInHierarchy);
 
     /// <summary>Live particles; initializers Particles3D… serve the organ view, Particles2D… the other.</summary>
     static List<Particle> Particles(string initializer = "Particles", bool shownOnly = false) =>

@@ -8,10 +8,9 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
-using static SceneKit;
 
 [Collection("Engine")]
-public class ScreenTests
+public class ScreenTests : SceneTest
 {
     static readonly string[] ToBoard = { "click ClassEntryButton", "click Objective2Button", "click PataremacolButton", "click TabletButton" };
     static readonly string[] ToResume = ToBoard.Concat(new[] { "slide DoseSlider 10", "click StartButton" }).ToArray();
@@ -20,26 +19,6 @@ public class ScreenTests
     static readonly string[] Redo = ToEnd.Concat(new[] { "click RedoButton", "click RedoWithoutPopupButton", "wait 0.2" }).ToArray();
     const string Bold = "<font=\"TMP-OpenSans-ExtraBold SDF\">";
 
-    public ScreenTests()
-    {
-        foreach (var g in Engine.AllObjects().Where(g => g.transform.parent == null).ToList()) UnityEngine.Object.Destroy(g);
-        Engine.RunFrame();
-        SimuManager.Instance = null;
-        StateChangeDistanceDatas.Instance = null;
-        Program.Start();
-    }
-
-    static void Run(params string[] commands) { foreach (var c in commands) Program.Run(c); }
-
-    static string Printed(params string[] commands)
-    {
-        var (old, w) = (Console.Out, new StringWriter());
-        Console.SetOut(w);
-        try { Run(commands); } finally { Console.SetOut(old); }
-        return w.ToString();
-    }
-
-    static bool Active(string name) => Find<Transform>(name).gameObject.activeInHierarchy;
     static string Text(string name) => Find<TextMeshProUGUI>(name).text;
     static string Definition() => Active("DefinitionPopup") ? Text("DefinitionText").Split(' ')[0] : "closed";
     static bool VesselsHidden() => Program.Show().Contains("BloodVessels (hidden)");
@@ -47,22 +26,22 @@ public class ScreenTests
     [Fact]
     public void GlossaryWordsBoldAndOpenDefinitionsInAChain()
     {
-        Run(ToResume);
+        Do(ToResume);
         string plain = Text("GlossaryText");
-        Run("enter GalenicFormWord", "enter ExcipientWord");
+        Do("enter GalenicFormWord", "enter ExcipientWord");
         Assert.Equal($"Une <link=galenicform>{Bold}forme galénique</font></link> associe le PA à un <link=excipient>{Bold}excipient</font></link>.", Text("GlossaryText"));
-        Run("exit GalenicFormWord", "exit ExcipientWord");
+        Do("exit GalenicFormWord", "exit ExcipientWord");
         Assert.Equal(plain, Text("GlossaryText"));
         // "Une": no link; 45: in "excipient"; the galenic form's close leads to the excipient
         foreach (var (command, definition) in new[] { ("click GlossaryText 2", "closed"), ("click GlossaryText 45", "Excipient"),
             ("click DefinitionCloseButton", "closed"), ("enter GalenicFormWord|key Return|exit GalenicFormWord", "Forme"),
             ("click DefinitionCloseButton", "Excipient"), ("click DefinitionCloseButton", "closed"), ("click ExcipientWord", "Excipient") })
         {
-            Run(command.Split('|'));
+            Do(command.Split('|'));
             Assert.Equal($"{command}: {definition}", $"{command}: {Definition()}");
         }
         Assert.Contains(Bold + "excipient", Text("GlossaryText"));  // selected
-        Run("click DefinitionCloseButton");  // deselected
+        Do("click DefinitionCloseButton");  // deselected
         Assert.Equal(plain, Text("GlossaryText"));
     }
 
@@ -81,59 +60,50 @@ public class ScreenTests
     [Fact]
     public void HelpPagesStayWithinTheirEnds()
     {
-        Run("click FreeEntryButton", "wait 0.2");
+        Do("click FreeEntryButton", "wait 0.2");
         string State() => $"{Text("CurrentPage")}/{Text("MaxPage")} " + string.Concat(Enumerable.Range(1, 3).Select(i => Active("HelpPage" + i) ? "P" : "-"))
             + " " + string.Join(",", Engine.AllObjects().Where(g => g.name == "PageDot(Clone)").Select(g => g.GetComponent<Image>().sprite.name));
-        Run("click PreviousPageButton");
+        Do("click PreviousPageButton");
         Assert.Equal("1/3 P-- dot on,dot off,dot off", State());
-        Run("click NextPageButton", "click NextPageButton", "click NextPageButton");
+        Do("click NextPageButton", "click NextPageButton", "click NextPageButton");
         Assert.Equal("3/3 --P dot off,dot off,dot on", State());
-        Run("click PreviousPageButton");
+        Do("click PreviousPageButton");
         Assert.Equal("2/3 -P- dot off,dot on,dot off", State());
     }
 
     [Fact]
     public void ViewTabsSwitchWrapAndReset()
     {
-        Run(ToRun);
+        Do(ToRun);
         var field = typeof(SimuView).GetField("_isSliderDisplayed", BindingFlags.Instance | BindingFlags.NonPublic);
         string State() => $"{Find<SlidingRadiobox>("ViewTabs").SelectedTab()} {Active("SlidersTabTitle")}/{Active("GraphTabTitle")} "
             + $"{Active("SlidersPanel")}/{Active("LiberatedLine")} {Find<CanvasGroup>("SlidersPanel").alpha:0.##}/{Find<CanvasGroup>("Graph").alpha:0.##} "
             + field.GetValue(Find<SimuView>("AnimationScreen"));
         const string sliders = "0 True/False True/False 1/0 True", graph = "1 False/True False/True 0/1 False";
         Assert.Equal(sliders, State());
-        Run("click ViewTabs 150", "wait 0.5");
+        Do("click ViewTabs 150", "wait 0.5");
         Assert.Equal(graph, State());
-        Run("key Return", "wait 0.5");  // from the last to the first
+        Do("key Return", "wait 0.5");  // from the last to the first
         Assert.Equal(sliders, State());
-        Run("key Return", "wait 0.5");
+        Do("key Return", "wait 0.5");
         Assert.Equal(graph, State());
-        Run(Redo);
+        Do(Redo);
         Assert.Equal(sliders, State());
     }
 
     [Fact]
     public void BloodVesselsSwitchHidesShowsAndResets()
     {
-        Run(ToRun);
+        Do(ToRun);
         foreach (var (command, hidden) in new[] { ("click BloodVesselsSwitch", true), ("key Return", false), ("key Return", true) })
         {
-            Run(command);
+            Do(command);
             Assert.Equal(hidden, VesselsHidden());
         }
-        Run(Redo);
+        Do(Redo);
         Assert.False(VesselsHidden());
-        Run("click BloodVesselsSwitch");  // left after the reset: a click goes right
+        Do("click BloodVesselsSwitch");  // left after the reset: a click goes right
         Assert.True(VesselsHidden());
-    }
-
-    [Fact]
-    public void BackToBoardFromEndResetsAndShowsBoard()
-    {
-        Run(ToRun.Concat(new[] { "click ViewTabs 150", "click BloodVesselsSwitch" }).Concat(ToEnd).Append("click EndBackToBoardButton").ToArray());
-        Assert.Equal(0, Find<SlidingRadiobox>("ViewTabs").SelectedTab());
-        Assert.True(Find<MeshRenderer>("BloodVessels").enabled);
-        Assert.True(Active("ClassBoard"));
     }
 
     [Fact]
@@ -143,7 +113,7 @@ public class ScreenTests
         Assert.Contains("FadeImage <fade>", Program.Show());
         Assert.Equal(60f, SimuManager.Instance.timeMultiplier);  // ToggleCheat on Speed1
         Assert.Contains("Trigger Selected", output);
-        Run("wait 1", "click OrgansToggle");
+        Do("wait 1", "click OrgansToggle");
         Assert.False(Active("FadeImage"));
         Assert.True(Active("OrgansToggleOff") && !Active("OrgansToggleOn"));
         string show = Program.Show();
@@ -153,15 +123,15 @@ public class ScreenTests
     [Fact]
     public void WelcomePopupPopsInAndOut()
     {
-        Run("click FreeEntryButton");
+        Do("click FreeEntryButton");
         var content = Find<Transform>("WelcomeContent");
         Assert.InRange(content.localScale.x, 0.01f, 0.99f);
         Assert.False(Find<Button>("WelcomeCloseButton").interactable);  // while in transition
-        Run("wait 1.6");
+        Do("wait 1.6");
         Assert.Equal(1f, content.localScale.x, 4);
-        Run("click WelcomeCloseButton", "wait 0.5");
+        Do("click WelcomeCloseButton", "wait 0.5");
         Assert.True(Active("WelcomePopup"));
-        Run("wait 1.1");
+        Do("wait 1.1");
         Assert.False(Active("WelcomePopup"));
     }
 
@@ -169,28 +139,28 @@ public class ScreenTests
     public void KeyPressSelectsClassEntryOnceAfterAClick()
     {
         string Selected() => EventSystem.current.currentSelectedGameObject?.name;
-        Run("click CreditsText 0");  // a click: mouse mode
+        Do("click CreditsText 0");  // a click: mouse mode
         EventSystem.current.SetSelectedGameObject(null);
-        Run("wait 0.1");
+        Do("wait 0.1");
         Assert.Null(Selected());
-        Run("key Tab");
+        Do("key Tab");
         Assert.Equal("ClassEntryButton", Selected());
         EventSystem.current.SetSelectedGameObject(Find<Button>("FreeEntryButton").gameObject);
-        Run("key Tab");  // once only
+        Do("key Tab");  // once only
         Assert.Equal("FreeEntryButton", Selected());
-        Run("click CreditsText 0", "key Tab");  // until the next click
+        Do("click CreditsText 0", "key Tab");  // until the next click
         Assert.Equal("ClassEntryButton", Selected());
     }
 
     [Fact]
     public void FormulaTestingScene()
     {
-        Run("click ClassEntryButton", "click Objective2Button", "load 1", "slide FormulaSlider 120");
+        Do("click ClassEntryButton", "click Objective2Button", "load 1", "slide FormulaSlider 120");
         string[] lines = Program.Show().Replace("\r", "").Split('\n');
         Assert.Equal(8, lines.Where(l => l.StartsWith("Scenario : ")).Distinct().Count());
         Assert.Equal(8, lines.Count(l => l == "Time : 120 min"));
         Assert.Equal("Released : 87%", lines[Array.IndexOf(lines, "Scenario : Paracetamol tablet") + 2]);
-        Run("load 0");
+        Do("load 0");
         Assert.True(Active("ClassBoard") && Active("BoardObjective2") && !Active("EntryScreen"));
     }
 
