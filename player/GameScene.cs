@@ -98,7 +98,7 @@ public static class GameScene
         BuildBoard(freeBoard, resume);
         BuildDefinitions(canvas);
         BuildResume(resume, animation);
-        var simuController = BuildAnimation(animation, preConclusion);
+        BuildAnimation(animation, preConclusion);
         BuildPreConclusion(preConclusion, animation, end);
         BuildEnd(end, animation, classBoard, freeBoard);
 
@@ -188,7 +188,7 @@ public static class GameScene
         Reset<ResetActiveState>(resume, false, "_isActiveByDefault", false);
     }
 
-    static SimuController BuildAnimation(GameObject animation, GameObject preConclusion)
+    static void BuildAnimation(GameObject animation, GameObject preConclusion)
     {
         // SimuView comes first: its OnEnable sets the scenario and duration that the initializers read.
         var view = Add<SimuView>(animation);
@@ -298,7 +298,7 @@ public static class GameScene
             Add<PopupWithTimeCodeController>(Obj($"Popups{drug}{FormNames[i]}", animation), "_popup", panel,
                 "_datas", texts.Select(t => new TimedData { timeCode = t.Item1, description = t.Item2 }).ToArray())).ToArray();
 
-        // The form's object that follows its path
+        // The objective texts, the popups, the views and the blood vessels
         Set(controller, "objectivesDescription", Texts(animation, "AnimObjective", ObjectiveDescriptions),
             "_popupWithTimeCodeControllersPata", Popups("Pata"), "_popupWithTimeCodeControllersPhor", Popups("Phor"),
             "_organView", organView, "compartimentalView", compartmentView, "_bloodVesselsContainer", bloodVessels);
@@ -379,7 +379,6 @@ public static class GameScene
         Button("BackButton", animation, "Retour", controller.ShowQuitWarning);
         Set(controller, "_warningQuitPopup", warning);
         Reset<ResetActiveState>(warning, true, "_isActiveByDefault", false);
-        return controller;
     }
 
     /// <summary>
@@ -477,7 +476,6 @@ public static class GameScene
         var graph = Obj("EndGraph", end);
         var lines = new[] { "EndLiberatedLine", "EndDegradedLine", "EndAbsorbedLine", "EndEliminatedLine" }
             .Select(n => Add<Polyline>(Obj(n, graph))).ToArray();
-        Polyline Anim(string name) => animation.GetComponentsInChildrenAll<Polyline>().First(p => p.name == name);
         var redo = Obj("RedoPopup", end, false);
         Button("RedoWithPopupButton", redo, "Refaire avec les explications", endScreen.ResetAndGoToAnimationScreenWithPopup);
         Button("RedoWithoutPopupButton", redo, "Refaire sans les explications", endScreen.ResetAndGoToAnimationScreenWithoutPopup);
@@ -485,8 +483,8 @@ public static class GameScene
         var controller = Add<ResetController>(Obj("Resets", end));
         Set(controller, "_refs", resets.ToArray());
         Set(endScreen, "_title", Text("EndTitle", end, ""), "_galenicFormIcon", Image("EndFormIcon", end),
-            "_animLibLine", Anim("LiberatedLine"), "_animDegLine", Anim("DegradedLine"), "_animAbsLine", Anim("AbsorbedLine"),
-            "_animLEliLine", Anim("EliminatedLine"),
+            "_animLibLine", Find<Polyline>("LiberatedLine"), "_animDegLine", Find<Polyline>("DegradedLine"), "_animAbsLine", Find<Polyline>("AbsorbedLine"),
+            "_animLEliLine", Find<Polyline>("EliminatedLine"),
             "_endLibLine", lines[0], "_endDegLine", lines[1], "_endAbsLine", lines[2], "_endEliLine", lines[3],
             "_galenicFormResumePata", Texts(end, "PataResume",
                 "Comprimé de Patarémacol : absorbé dans l'intestin, en partie dégradé par le foie.",
@@ -546,7 +544,4 @@ public static class GameScene
         Button("PreviousPageButton", pages, "<", textPage.PreviousPage);
         Button("NextPageButton", pages, ">", textPage.NextPage);
     }
-
-    static IEnumerable<T> GetComponentsInChildrenAll<T>(this GameObject go) =>
-        Engine.Subtree(go).SelectMany(g => g.GetComponents<T>());
 }
