@@ -109,12 +109,11 @@ public static class GameScene
         }
     }
 
-    static T Reset<T>(GameObject go, bool onAnimationScreen, params object[] fields) where T : Resetable
+    static void Reset<T>(GameObject go, bool onAnimationScreen, params object[] fields) where T : Resetable
     {
         var r = Add<T>(go, fields);
         Set(r, "_isOnAnimationScreen", onAnimationScreen);
         resets.Add(r);
-        return r;
     }
 
     static void BuildBoard(GameObject board, GameObject resume)
