@@ -134,6 +134,20 @@ public static class Program
                 parts.Append($" particles: {shown.Count} shown of {particles.Count}");
                 foreach (var group in shown.GroupBy(p => p.ParticleState).OrderBy(g => g.Key))
                     parts.Append($", {group.Key} {group.Count()}");
+                var byOrgan = shown.Where(p => p._currentPath).GroupBy(p => p._currentPath.organ).OrderBy(g => g.Key);
+                if (byOrgan.Any()) parts.Append("; ").AppendJoin(", ", byOrgan.Select(g => $"{g.Key} {g.Count()}"));
+            }
+            if (go.GetComponent<ScrollWheelOrganZoom>() || go.GetComponent<Ralridor.Controller.ModelRotator>())
+            {
+                Vector3 facing = go.transform.rotation * Vector3.forward;
+                double turn = Math.Atan2(facing.x, facing.z) * 180 / Math.PI;
+                parts.Append(FormattableString.Invariant($" zoom {go.transform.localPosition.z:0.#}, turned {turn:0.#}°"));
+            }
+            var pill = go.GetComponent<GalenicFormFollowPath>();
+            if (pill && renderer && renderer.enabled)
+            {
+                Vector3 at = go.transform.position;
+                parts.Append(FormattableString.Invariant($" at ({at.x:0.##}, {at.y:0.##}, {at.z:0.##})"));
             }
             if (parts.Length > 0)
                 sb.Append(new string(' ', 2 * Depth(go.transform))).Append(go.name).Append(parts).Append('\n');

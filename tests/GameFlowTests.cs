@@ -183,12 +183,10 @@ public class GameFlowTests : SceneTest
         foreach (var organ in new[] { "Circulation", "LeftKidney", "RightKidney", "UrinarySystem", "DigestiveSystem" })
             Sees(organ + " (hidden)");
 
-        var model = Find<Transform>("OrganModel");
         Do("scroll 0.5");
-        Assert.Equal(-50f, model.localPosition.z, 3);
-        var rotation = model.rotation;
+        Sees("OrganModel zoom -50, turned 0°");
         Do("drag 3");
-        Assert.NotEqual(rotation, model.rotation);
+        Sees("OrganModel zoom -50, turned 15°");
 
         Do("click PauseButton", "enter LegendAbsorbed");  // paused: no particle changes state under the filter
         var shown = Particles("Particles3D", true);
