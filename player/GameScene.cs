@@ -350,8 +350,8 @@ public static class GameScene
             "_slidingLeftIcon", Image("BloodVesselsShownIcon", vesselsSwitch, Sprite("vessels shown")),
             "_slidingRightIcon", Image("BloodVesselsHiddenIcon", vesselsSwitch, Sprite("vessels hidden")),
             "_selectionBackground", Image("BloodVesselsSwitchSelection", vesselsSwitch, null, false));
-        Event(checkbox, "_toogleToLeft").AddListener(() => controller.BloodVesselsState(true));
-        Event(checkbox, "_toogleToRight").AddListener(() => controller.BloodVesselsState(false));
+        ((UnityEngine.Events.UnityEvent)Get(checkbox, "_toogleToLeft")).AddListener(() => controller.BloodVesselsState(true));
+        ((UnityEngine.Events.UnityEvent)Get(checkbox, "_toogleToRight")).AddListener(() => controller.BloodVesselsState(false));
         Reset<ResetSlidingCheckbox>(vesselsSwitch, true);
         var organsToggle = Obj("OrgansToggle", animation);
         Add<CustomToggle>(organsToggle, "m_IsOn", true, "_offBg", Obj("OrgansToggleOff", organsToggle, false),
@@ -509,10 +509,6 @@ public static class GameScene
         Button("ResetSceneButton", end, "Recommencer", endScreen.ResetScene);
         Button("QuitAppButton", end, "Quitter", () => SimuManager.Instance.QuitApp());
     }
-
-    static UnityEngine.Events.UnityEvent Event(Object target, string field) =>
-        (UnityEngine.Events.UnityEvent)target.GetType().GetField(field, System.Reflection.BindingFlags.Instance
-            | System.Reflection.BindingFlags.NonPublic).GetValue(target);
 
     /// <summary>A glossary: definitions and the popup they open in; the galenic form's leads to the excipient's.</summary>
     static void BuildDefinitions(GameObject canvas)

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Shapes;
 using TMPro;
 using UnityEngine;
@@ -75,10 +74,9 @@ public class ScreenTests : SceneTest
     public void ViewTabsSwitchWrapAndReset()
     {
         Do(ToRun);
-        var field = typeof(SimuView).GetField("_isSliderDisplayed", BindingFlags.Instance | BindingFlags.NonPublic);
         string State() => $"{Find<SlidingRadiobox>("ViewTabs").SelectedTab()} {Active("SlidersTabTitle")}/{Active("GraphTabTitle")} "
             + $"{Active("SlidersPanel")}/{Active("LiberatedLine")} {Find<CanvasGroup>("SlidersPanel").alpha:0.##}/{Find<CanvasGroup>("Graph").alpha:0.##} "
-            + field.GetValue(Find<SimuView>("AnimationScreen"));
+            + SceneKit.Get(Find<SimuView>("AnimationScreen"), "_isSliderDisplayed");
         const string sliders = "0 True/False True/False 1/0 True", graph = "1 False/True False/True 0/1 False";
         Assert.Equal(sliders, State());
         Do("click ViewTabs 150", "wait 0.5");
