@@ -13,8 +13,7 @@ public class BasicFade : MonoBehaviour
     private float time = 0f;
 
     /// <summary>
-    /// Restarts from _startColor each call; time is a field, so a new call also resets any fade
-    /// already running.
+    /// Restarts from _startColor each call; a fade already running is stopped.
     /// </summary>
     public void Fade()
     {
@@ -23,6 +22,7 @@ public class BasicFade : MonoBehaviour
             time = 0;
             _fadeImage.color = _startColor;
             _fadeImage.gameObject.SetActive(true);
+            StopAllCoroutines();
             StartCoroutine(FadeRoutine());
         }
     }

@@ -50,11 +50,9 @@ public class FormulaTesting : MonoBehaviour
 		// Only the scenario at index 2 is precomputed, over 2000. The particles are handed over
 		// right after they spawn.
 		_scenarios[2].scenario.PrecomputeParticlesLife(_particles, 2000);
-		// Destroy takes the Particle components, not their GameObjects, so the spawned objects
-		// stay under this transform.
 		foreach (var p in _particles)
 		{
-			Destroy(p);
+			Destroy(p.gameObject);
 		}
 	}
 

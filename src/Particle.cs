@@ -252,6 +252,12 @@ public class Particle : MonoBehaviour
     {
         if (_currentPath != null && SimuManager.Instance.timeMultiplier > 0f)
         {
+            // Guards the division below: _timeToTravel starts at 0, so it is set to 1 before the
+            // section's end is checked and tick is computed.
+            if(_timeToTravel == 0f)
+            {
+                _timeToTravel = 1f;
+            }
             Assets.Sandbox.OrganPath nearestPath = GetNearestPathToTarget();
             // Leaves the current path only when the next objective is close in time and the
             // section is finished, or the path is a main organ.
@@ -273,12 +279,6 @@ public class Particle : MonoBehaviour
                 }
             }
             _timeOnThisSection += Time.deltaTime * SimuManager.Instance.timeMultiplier;
-            // Guards the division below: _timeToTravel starts at 0, so it is set to 1 before tick
-            // is computed.
-            if(_timeToTravel == 0f)
-            {
-                _timeToTravel = 1f;
-            }
             // Both values are converted the same way, so tick is just _timeOnThisSection /
             // _timeToTravel. For example 150 of 300 gives 0.5, halfway along the path.
             float tick = (float)(System.TimeSpan.FromSeconds(_timeOnThisSection).TotalMinutes / System.TimeSpan.FromSeconds(_timeToTravel).TotalMinutes);

@@ -53,6 +53,7 @@ public class ParticleInitializer : MonoBehaviour
 
     private void OnDisable()
     {
+        StopAllCoroutines();
         DestroyParticles();
         ClearParticles();
     }

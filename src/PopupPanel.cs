@@ -68,6 +68,8 @@ public class PopupPanel : MonoBehaviour
         _description?.SetText(desciption);
 
         Show();
+        // A text without a key, so ClosePopup hides the panel.
+        _data = new DefinitionData { Description = desciption };
     }
     /******************************************************************************************************************/
     private void Show()

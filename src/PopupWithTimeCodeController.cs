@@ -43,8 +43,8 @@ public class PopupWithTimeCodeController : MonoBehaviour
                 _active = true;
             }
 
-            // Si le dernier TimedData de la liste est atteint, on termine la boucle
-            if (_datas.Last().timeCode <= SimuManager.Instance.curDuration)
+            // Si le dernier TimedData de la liste est affiché, on termine la boucle
+            if (_index == _datas.Length - 1 && _active)
             {
                 endReached = true;
             }

@@ -42,14 +42,15 @@ public class Popup_In_Out : MonoBehaviour
         // Calls made during a transition are ignored, so the in and out animations never overlap.
         if (!_isInTransition)
         {
-            // Growth always starts from zero scale, and the background alpha goes to 0.25.
+            // Growth always starts from zero scale, and the background alpha goes to
+            // _bgTransparencyTarget.
             if (_target && _target.localScale != Vector3.zero)
             {
                 _target.localScale = Vector3.zero;
             }
 
             gameObject.SetActive(true);
-            StartCoroutine(Lerp(0.25f, _targetPopupScale));
+            StartCoroutine(Lerp(_bgTransparencyTarget, _targetPopupScale));
         }
     }
 
@@ -57,10 +58,11 @@ public class Popup_In_Out : MonoBehaviour
     {
         if (!_isInTransition)
         {
-            // Shrinking always starts from scale one, and the object is turned off at the end.
-            if (_target && _target.localScale != Vector3.one)
+            // Shrinking always starts from the target scale, and the object is turned off at the
+            // end.
+            if (_target && _target.localScale != _targetPopupScale)
             {
-                _target.localScale = Vector3.one;
+                _target.localScale = _targetPopupScale;
             }
 
             StartCoroutine(Lerp(0f, Vector3.zero, true));

@@ -96,7 +96,7 @@ public class PreConclusionScreen : MonoBehaviour
                             _objectiveResultText?.SetText("L'objectif n'est pas atteint : la forme galénique choisie est contre-indiquée dans cette situation. En effet, le patient est pris de diarrhées et risque d’éliminer le PA avant qu’il arrive dans la circulation sanguine et ait un effet pharmacologique.");
                             break;
                         default:
-                            return;
+                            break;
                     }
                     _experienceIsSuccess = false;
                     return;
@@ -116,7 +116,7 @@ public class PreConclusionScreen : MonoBehaviour
                         _experienceIsSuccess = false;
                         return;
                     }
-                    return;
+                    break;
                 default:
                     return;
             }

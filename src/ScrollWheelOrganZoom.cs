@@ -29,7 +29,7 @@ public class ScrollWheelOrganZoom : MonoBehaviour
         zValue = Mathf.Lerp(_minZValue, _maxZValue, increment); 
       
         
-        this.transform.localPosition = new Vector3(this.transform.position.x,this.transform.localPosition.y,zValue);
+        this.transform.localPosition = new Vector3(this.transform.localPosition.x,this.transform.localPosition.y,zValue);
     }
 
     public void ResetZoom()

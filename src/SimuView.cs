@@ -239,10 +239,8 @@ public class SimuView : MonoBehaviour
 
         #region RunningScore store
 
-        // These store fractions 0..1 rounded to 0 or 1, while degraded and eliminated store
-        // rounded percentages.
-        _simuManager.liberatedQuantity = Mathf.RoundToInt(libValue);
-        _simuManager.absordebQuantity = Mathf.RoundToInt(absValue);
+        _simuManager.liberatedQuantity = Mathf.RoundToInt(percentageLiberated);
+        _simuManager.absordebQuantity = Mathf.RoundToInt(percentageAbsorbed);
         _simuManager.degradedQuantity = Mathf.RoundToInt(percentageDegraded);
         _simuManager.eliminatedByKidneyQuantity = Mathf.RoundToInt(percentageEliminated * _simuManager.kidneyEliminationRatio);
         _simuManager.eliminatedHepaticQuantity = Mathf.RoundToInt(percentageEliminated * _simuManager.hepaticEliminnationRatio);
@@ -387,9 +385,9 @@ public class SimuView : MonoBehaviour
             // both doses match.
             AddGraphPoint(_absorbedLine, new Vector3(_xRatio, _yOffset * (absValue / _simuManager.userMainBoardParams.dosePA)), 5f);
             _startDashEliminated = AddDashedPoint(_eliminatedLine, new Vector3(_xRatio, _yOffset / 100 * percentageEliminated), 
-                _startDashEliminated, 15f, 3f);
+                _startDashEliminated, dashLength, 3f);
             _startDashDegraded = AddDashedPoint(_degradedLine, new Vector3(_xRatio, _yOffset * (degValue / _simuManager.userMainBoardParams.dosePA)), 
-                _startDashDegraded, 15f, 3f);
+                _startDashDegraded, dashLength, 3f);
             
             _simuManager.prevDuration = _simuManager.curDuration;
         }

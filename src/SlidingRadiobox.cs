@@ -147,6 +147,8 @@ public class SlidingRadiobox : Selectable, IPointerEnterHandler, IPointerExitHan
                 // does not stay visible.
                 _slidingIcons[i].color = _slidingIcons[i].color.SetAlpha(0f);
             }
+            // Likewise for the alphas that listeners read.
+            Array.Clear(_tabAlpha, 0, _tabAlpha.Length);
 
             // Captured because the fade lambda runs after _currentSelected has been overwritten.
             int from = _currentSelected;
@@ -156,9 +158,10 @@ public class SlidingRadiobox : Selectable, IPointerEnterHandler, IPointerExitHan
                 // Stops any earlier slide and fade so that two transitions never drive the same
                 // values.
                 StopAllCoroutines();
-                // Slot i maps to normalized time i / (n - 1). With 3 steps, slot 1 is 0.5.
+                // Slot i maps to normalized time i / (n - 1). With 3 steps, slot 1 is 0.5. The slide
+                // starts where the element stands, which is short of its slot while a slide runs.
                 StartCoroutine(Interpolation.Coroutine(_slideDuration,
-                                                        (float)_currentSelected / (_stepCount - 1),
+                                                        _slidingElement.rectTransform.localPosition.x / (_stepLenght * (_stepCount - 1)),
                                                         (float)index / (_stepCount - 1),
                                                         _animation,
                                                         null,
@@ -180,8 +183,7 @@ public class SlidingRadiobox : Selectable, IPointerEnterHandler, IPointerExitHan
                 FadeSlidingIcons(from, index, 1f);
             }
 
-            // Set only after the coroutines have started, because they read the old value as their
-            // starting point.
+            // Set only after the coroutines have started.
             _currentSelected = index;
             // Listeners are told immediately, not when the animation ends.
             OnSelectedChanged?.Invoke();

@@ -39,7 +39,7 @@ public class TextPage : MonoBehaviour
             _alreadyInitialized = true;
         }
 
-        Reset();
+        ResetToFirstPage();
     }
 
     private void Start() 
@@ -49,7 +49,7 @@ public class TextPage : MonoBehaviour
         LayoutRebuilder.ForceRebuildLayoutImmediate(_pageCircleContainer.GetComponent<RectTransform>());
     }
 
-    void Reset()
+    void ResetToFirstPage()
     {
         foreach (Transform child in _childrenTr)
         {

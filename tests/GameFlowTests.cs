@@ -126,12 +126,18 @@ public class GameFlowTests : SceneTest
     public void ARunOfEachDrugAndForm(string drug, string form)
     {
         Prescribe("Class", 1, drug, form, 5);
-        Do("click StartButton", "click StartAnimationButton", "click Speed20", "wait 10");
+        Do("click StartButton", "click StartAnimationButton");
+        // The start section is travelled before the first organ's.
+        Assert.All(Particles("Particles3D"), p => Assert.Equal("Start", p._currentPath.name));
+        Do("click Speed20", "wait 10");
         foreach (var name in Quantities)
         {
             Assert.Matches($@"^{name}Text ""\d+ (%|mg) du PA ", Shown(name + "Text"));
             Assert.True(Find<Polyline>(name + "Line").Count > 0, name + "Line has no point");
         }
+        // The released and absorbed scores are percentages, as the sliders show them.
+        Assert.Equal(Mathf.RoundToInt(Find<Slider>("LiberatedSlider").value * 100), Simu.liberatedQuantity);
+        Assert.Equal(Mathf.RoundToInt(Find<Slider>("AbsorbedSlider").value * 100), Simu.absordebQuantity);
         Assert.True(Find<Slider>("LiberatedSlider").value > 0);
         Assert.True(Find<Slider>("EliminatedSlider").value > 0);
         Assert.Contains(Particles("Particles3D", true), p => p.ParticleState != ParticleState.Liberated);
@@ -183,8 +189,10 @@ public class GameFlowTests : SceneTest
         foreach (var organ in new[] { "Circulation", "LeftKidney", "RightKidney", "UrinarySystem", "DigestiveSystem" })
             Sees(organ + " (hidden)");
 
+        Find<Transform>("OrganView").position = new Vector3(10, 0, 0);
         Do("scroll 0.5");
         Sees("OrganModel zoom -50, turned 0°");
+        Assert.Equal(10f, Find<Transform>("OrganModel").position.x);  // not moved aside by its parent's offset
         Do("drag 3");
         Sees("OrganModel zoom -50, turned 15°");
 

@@ -122,9 +122,9 @@ public class ScenarioCurveTests
     }
 
     [Theory]
-    // Injections apply the eliminated fraction twice: 25 × 0.5 × 0.9 = 11.25 and × 0.1 = 1.25.
-    [InlineData("ParacetamolInjection", 120, 11, 1)]
-    [InlineData("MorphineInjection", 240, 11, 1)]
+    // Injections: 90% and 10% of the 25 eliminated at the half-life, each rounded to even.
+    [InlineData("ParacetamolInjection", 120, 22, 2)]
+    [InlineData("MorphineInjection", 240, 22, 2)]
     [InlineData("ParacetamolTablet", 150, 20, 5)]
     [InlineData("MorphineTablet", 40, 0, 19)]
     [InlineData("MorphineGR", 350, 7, 18)]

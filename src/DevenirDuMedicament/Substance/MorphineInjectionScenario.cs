@@ -64,16 +64,13 @@ namespace DevenirDuMedicament.Substance
         public override int TotalParticleEliminatedUrinary(int time)
         {
             var eliminatedTotal = TotalParticleEliminated(time);
-            // The particle total is scaled again by the eliminated fraction before the 90% split.
-            // Example: at t = 240, 50% of 50 gives 25 particles, then 25 × 0.5 × 0.9 = 11.25,
-            // rounded to 11.
-            return Mathf.RoundToInt(eliminatedTotal * (TotalPercentageEliminated(time)/100) * 0.9f);
+            return Mathf.RoundToInt(eliminatedTotal * 0.9f);
         }
 
         public override int TotalParticleEliminatedFecal(int time)
         {
             var eliminatedTotal = TotalParticleEliminated(time);
-            return Mathf.RoundToInt(eliminatedTotal * (TotalPercentageEliminated(time) / 100) * 0.1f);
+            return Mathf.RoundToInt(eliminatedTotal * 0.1f);
         }
 
         protected override void PrecomputeParticleLifeIteration(

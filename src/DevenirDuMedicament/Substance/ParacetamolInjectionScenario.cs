@@ -62,16 +62,13 @@ namespace DevenirDuMedicament.Substance
         public override int TotalParticleEliminatedUrinary(int time)
         {
             var eliminatedTotal = TotalParticleEliminated(time);
-            // The eliminated fraction is applied twice: the particle total is multiplied again by
-            // the percentage/100 before the 90% split. Example: at 120 minutes, 25 × 0.5 × 0.9
-            // gives 11.
-            return Mathf.RoundToInt(eliminatedTotal * (TotalPercentageEliminated(time)/100) * 0.9f);
+            return Mathf.RoundToInt(eliminatedTotal * 0.9f);
         }
 
         public override int TotalParticleEliminatedFecal(int time)
         {
             var eliminatedTotal = TotalParticleEliminated(time);
-            return Mathf.RoundToInt(eliminatedTotal * (TotalPercentageEliminated(time) / 100) * 0.1f);
+            return Mathf.RoundToInt(eliminatedTotal * 0.1f);
         }
 
         protected override void PrecomputeParticleLifeIteration(

@@ -53,6 +53,8 @@ namespace DevenirDuMedicament.UI
             {
                 if (Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.KeypadEnter))
                 {
+                    // Like a click, stops a running slide first.
+                    StopAllCoroutines();
                     Switch();
                 }
             }
@@ -127,7 +129,7 @@ namespace DevenirDuMedicament.UI
                 }
                 else
                 {
-                    _slidingAnimation.SetNormalizedTime(1);
+                    _slidingAnimation?.SetNormalizedTime(1);
                 }
 
                 _left = false;
