@@ -298,7 +298,7 @@ public class GameFlowTests : SceneTest
         Sees("DoseSlider = 0");
         Sees(Disabled);
 
-        Do("click PhormineButton", "click InjectionButton", "slide DoseSlider 5");
+        Do("click PhormineButton", "slide DoseSlider 5", "click InjectionButton");  // the form last
         RunToEnd();
         Do("click ToEndScreenButton");
         Sees("EndTitle \"Phormine 50 mg (injection intraveineuse)\"");
