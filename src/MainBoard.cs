@@ -211,11 +211,11 @@ public class MainBoard : MonoBehaviour
     /// <summary>
     /// The value is only written when it changes.
     /// </summary>
-    private void StartButtonState(bool isInteractabe)
+    private void StartButtonState(bool isInteractable)
     {
-        if (_startButton && _startButton.interactable != isInteractabe)
+        if (_startButton && _startButton.interactable != isInteractable)
         {
-            _startButton.interactable = isInteractabe;
+            _startButton.interactable = isInteractable;
         }
     }
 

@@ -22,7 +22,7 @@ public class Particle : MonoBehaviour
     [SerializeField] private Mesh _eliminatedMesh;
 
     /// <summary>
-    /// Stored in minutes and multiplied by 60 in KilParticleAfterSeconds; the countdown is scaled
+    /// Stored in minutes and multiplied by 60 in KillParticleAfterSeconds; the countdown is scaled
     /// by timeMultiplier like the rest of the simulation.
     /// </summary>
     [SerializeField][Tooltip("Time in minutes")][Range(0, 180)] private float _timeBeforeDestroy = 30f;
@@ -642,14 +642,14 @@ public class Particle : MonoBehaviour
 
     private void HasReachedLastStep()
     {
-        StartCoroutine(KilParticleAfterSeconds());
+        StartCoroutine(KillParticleAfterSeconds());
     }
 
     /// <summary>
     /// Counts down in simulated seconds, so the wait pauses when timeMultiplier is 0. The
     /// initializer list is updated before destruction so it holds no destroyed particles.
     /// </summary>
-    IEnumerator KilParticleAfterSeconds()
+    IEnumerator KillParticleAfterSeconds()
     {
         float timeToKill = _timeBeforeDestroy * 60;
 

@@ -59,17 +59,17 @@ public class PopupPanel : MonoBehaviour
         _data = data;
     }
     /******************************************************************************************************************/
-    public void Show(string desciption)
+    public void Show(string description)
     /******************************************************************************************************************/
     {
         //Transform text
-        desciption = Regex.Unescape(desciption);
+        description = Regex.Unescape(description);
         // Transform data
-        _description?.SetText(desciption);
+        _description?.SetText(description);
 
         Show();
         // A text without a key, so ClosePopup hides the panel.
-        _data = new DefinitionData { Description = desciption };
+        _data = new DefinitionData { Description = description };
     }
     /******************************************************************************************************************/
     private void Show()

@@ -22,7 +22,7 @@ public class SlidingRadiobox : Selectable, IPointerEnterHandler, IPointerExitHan
     [SerializeField] Graphic _selectionBackground = null;
 
     float[] _tabAlpha;
-    float _stepLenght;
+    float _stepLength;
     INormalizedAnimation _animation;
     bool _mouseHover;
 
@@ -54,17 +54,17 @@ public class SlidingRadiobox : Selectable, IPointerEnterHandler, IPointerExitHan
         _currentSelected = Mathf.Clamp(_currentSelected, 0, _stepCount - 1);
 
         // Example: a background 300 wide with 3 steps gives slots 100 wide at x = 0, 100 and 200.
-        _stepLenght = _background.rectTransform.rect.width / _stepCount;
+        _stepLength = _background.rectTransform.rect.width / _stepCount;
 
-        _slidingElement.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, _stepLenght);
-        _slidingElement.rectTransform.localPosition = new Vector3(_currentSelected * _stepLenght, 0f, 0f);
+        _slidingElement.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, _stepLength);
+        _slidingElement.rectTransform.localPosition = new Vector3(_currentSelected * _stepLength, 0f, 0f);
 
         var points = new List<Vector3>();
 
         _tabAlpha = new float[_stepCount];
         for (int i = 0; i < _stepCount; i++)
         {
-            points.Add(new Vector3(i * _stepLenght, 0f, 0f));
+            points.Add(new Vector3(i * _stepLength, 0f, 0f));
             _tabAlpha[i] = i == _currentSelected ? 1f : 0f;
         }
 
@@ -81,7 +81,7 @@ public class SlidingRadiobox : Selectable, IPointerEnterHandler, IPointerExitHan
 			// 1. Points outside the rect are clamped to the first or last slot.
 			int mousePosition = Mathf.Clamp(Mathf.FloorToInt(_stepCount * (position.x / _background.rectTransform.rect.width)), 0, _stepCount - 1);
 
-			_hoverElement.localPosition = new Vector3(mousePosition * _stepLenght, 0f, 0f);
+			_hoverElement.localPosition = new Vector3(mousePosition * _stepLength, 0f, 0f);
 		}
 
         if (currentSelectionState == SelectionState.Selected)
@@ -161,7 +161,7 @@ public class SlidingRadiobox : Selectable, IPointerEnterHandler, IPointerExitHan
                 // Slot i maps to normalized time i / (n - 1). With 3 steps, slot 1 is 0.5. The slide
                 // starts where the element stands, which is short of its slot while a slide runs.
                 StartCoroutine(Interpolation.Coroutine(_slideDuration,
-                                                        _slidingElement.rectTransform.localPosition.x / (_stepLenght * (_stepCount - 1)),
+                                                        _slidingElement.rectTransform.localPosition.x / (_stepLength * (_stepCount - 1)),
                                                         (float)index / (_stepCount - 1),
                                                         _animation,
                                                         null,
