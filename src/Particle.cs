@@ -313,7 +313,7 @@ public class Particle : MonoBehaviour
             // rather than snapping to it.
             transform.position = Vector3.Lerp(transform.position, _rPoint.point + _offset, _moveSpeed);
 
-            ChangeStateFromDistance2D();
+            ChangeStateFromDistance();
         }
     }
 
@@ -426,7 +426,7 @@ public class Particle : MonoBehaviour
     /// States change at set distances along organ paths; the Colon means liberation only on the
     /// first life step and elimination afterwards.
     /// </summary>
-    private void ChangeStateFromDistance2D()
+    private void ChangeStateFromDistance()
     {
         switch (_currentPath.organ)
         {

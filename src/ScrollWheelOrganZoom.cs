@@ -7,26 +7,25 @@ public class ScrollWheelOrganZoom : MonoBehaviour
     [SerializeField] private float _maxZValue = -200;
     [SerializeField] private float _minZValue;
     [SerializeField] TextMeshProUGUI delta;
-    private float increment;
+    private float _zoomLevel;
     
     
     void Update()
     {
-        // Halved wheel deltas build up in increment, which is clamped to the 0..1 range.
+        // Halved wheel deltas build up in _zoomLevel, which is clamped to the 0..1 range.
         float inputValue = Input.GetAxis("Mouse ScrollWheel") / 2f;
         
-        increment += inputValue;
+        _zoomLevel += inputValue;
         
-        if(increment < 0)
-            increment = 0;
-        else if(increment > 1)
-            increment = 1;
-        float zValue = this.transform.localPosition.z;
+        if(_zoomLevel < 0)
+            _zoomLevel = 0;
+        else if(_zoomLevel > 1)
+            _zoomLevel = 1;
         
         
-        // With min 0 and max -200, an increment of 0.5 puts z at -100. An increment of 0 sits at
+        // With min 0 and max -200, a _zoomLevel of 0.5 puts z at -100. A _zoomLevel of 0 sits at
         // _minZValue.
-        zValue = Mathf.Lerp(_minZValue, _maxZValue, increment); 
+        float zValue = Mathf.Lerp(_minZValue, _maxZValue, _zoomLevel); 
       
         
         this.transform.localPosition = new Vector3(this.transform.localPosition.x,this.transform.localPosition.y,zValue);
@@ -34,6 +33,6 @@ public class ScrollWheelOrganZoom : MonoBehaviour
 
     public void ResetZoom()
     {
-        increment = 0;
+        _zoomLevel = 0;
     }
 }

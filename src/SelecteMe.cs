@@ -11,8 +11,8 @@ public class SelecteMe : MonoBehaviour
     /// <summary>
     /// Static, so the mouse or keyboard mode is shared by every instance.
     /// </summary>
-    private static EventSystem Event;
-    private static bool IsUsingMouse;
+    private static EventSystem _eventSystem;
+    private static bool _isUsingMouse;
     public bool canBeSelected = true;
     private void OnEnable()
     {
@@ -28,7 +28,7 @@ public class SelecteMe : MonoBehaviour
     {
         if (Input.GetMouseButtonDown(0))
         {
-            IsUsingMouse = true;
+            _isUsingMouse = true;
             canBeSelected = true;
         }
             
@@ -36,12 +36,12 @@ public class SelecteMe : MonoBehaviour
         // disable.
         if (Input.anyKeyDown && !Input.GetMouseButtonDown(0) && canBeSelected)
         {
-            IsUsingMouse = false;
+            _isUsingMouse = false;
             SelectButton();
         }
 
         // If the selected object got hidden, selection falls back to this one.
-        if (Event.currentSelectedGameObject != null && !Event.currentSelectedGameObject.activeInHierarchy)
+        if (_eventSystem.currentSelectedGameObject != null && !_eventSystem.currentSelectedGameObject.activeInHierarchy)
         {
             SelectButton();
         }
@@ -49,12 +49,12 @@ public class SelecteMe : MonoBehaviour
 
     private void SelectButton()
     {
-        if (Event == null)
-            Event = EventSystem.current;
-        if (!IsUsingMouse)
+        if (_eventSystem == null)
+            _eventSystem = EventSystem.current;
+        if (!_isUsingMouse)
         {
             canBeSelected = false;
-            Event?.SetSelectedGameObject(this.gameObject);
+            _eventSystem?.SetSelectedGameObject(this.gameObject);
             // OnSelect(null) fires the selectable's own select handling directly.
             GetComponent<Selectable>().OnSelect(null);
         }

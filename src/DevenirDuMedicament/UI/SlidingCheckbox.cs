@@ -101,7 +101,7 @@ namespace DevenirDuMedicament.UI
                         Interpolation.Coroutine(0.2f,
                             _slidingAnimation,
                             backward: true,
-                            EasingFunction: Easing.EaseOutExpo)
+                            easingFunction: Easing.EaseOutExpo)
                     );
                 }
                 else
@@ -124,7 +124,7 @@ namespace DevenirDuMedicament.UI
                     StartCoroutine(
                         Interpolation.Coroutine(0.2f,
                             _slidingAnimation,
-                            EasingFunction: Easing.EaseOutExpo)
+                            easingFunction: Easing.EaseOutExpo)
                     );
                 }
                 else

@@ -18,7 +18,7 @@ namespace DevenirDuMedicament.Utils
             INormalizedAnimation animation,
             bool backward = false,
             Action end = null,
-            Func<float, float> EasingFunction = null 
+            Func<float, float> easingFunction = null 
         )
         {
             if (backward)
@@ -28,7 +28,7 @@ namespace DevenirDuMedicament.Utils
                 yield return Coroutine(
                     duration,
                     (t) => {
-                        if (EasingFunction != null) t = EasingFunction(t);
+                        if (easingFunction != null) t = easingFunction(t);
                         animation.SetNormalizedTime(1f - t);
                     },
                     end
@@ -39,7 +39,7 @@ namespace DevenirDuMedicament.Utils
             yield return Coroutine(
                 duration,
                 (t) => {
-                    if (EasingFunction != null) t = EasingFunction(t);
+                    if (easingFunction != null) t = easingFunction(t);
                     animation.SetNormalizedTime(t);
                 },
                 end
