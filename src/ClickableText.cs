@@ -20,7 +20,7 @@ public class ClickableText : MonoBehaviour, IPointerClickHandler
 
     public void OnPointerClick(PointerEventData eventData)
     {
-        TextMeshProUGUI text = (TextMeshProUGUI)GetComponent<TextMeshProUGUI>();
+        TextMeshProUGUI text = GetComponent<TextMeshProUGUI>();
         if(eventData.button == PointerEventData.InputButton.Left && text)
         {
             // A result of -1 means the click is not on any link.

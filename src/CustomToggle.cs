@@ -22,7 +22,6 @@ public class CustomToggle : Toggle
         onValueChanged.AddListener((bool a) =>
         {
             UpdateVisual(this);
-            return;
         });
     }
 

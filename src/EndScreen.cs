@@ -141,7 +141,7 @@ public class EndScreen : MonoBehaviour
 
     private void SetTitle()
     {
-        _title?.SetText($"{Objective.GetDrugTypeName(_userParams.drugType)} {_userParams.dosePA.ToString()} mg ({Objective.GetGalenicFormName(_userParams.galenicForm)})");
+        _title?.SetText($"{Objective.GetDrugTypeName(_userParams.drugType)} {_userParams.dosePA} mg ({Objective.GetGalenicFormName(_userParams.galenicForm)})");
     }
 
     /// <summary>
@@ -165,7 +165,7 @@ public class EndScreen : MonoBehaviour
 
         // Dose Visual
         _mgMiddleDoseText?.SetText((SimuManager.Instance.userMainBoardParams.dosePA / 2).ToString());
-        _mgMaxDoseText?.SetText((SimuManager.Instance.userMainBoardParams.dosePA).ToString());
+        _mgMaxDoseText?.SetText(SimuManager.Instance.userMainBoardParams.dosePA.ToString());
     }
 
     public void ResetScene()

@@ -21,7 +21,7 @@ public class FormulaTesting : MonoBehaviour
 	/// <summary>
 	/// Number of particles given to the precomputation.
 	/// </summary>
-	private int _particleCount = 50;
+	private int _particleCount = Substance.GalenicScenario.ParticleCount;
 	private List<Particle>       _particles = new List<Particle>();
 
 	private void SpawnParticles()

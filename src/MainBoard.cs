@@ -177,7 +177,7 @@ public class MainBoard : MonoBehaviour
                                         : _phormineDoseFactor));
         _simuManager.userMainBoardParams.dosePA = _simuManager.doseMg;
 
-        _doseText?.SetText($"{_simuManager.doseMg.ToString()}mg");
+        _doseText?.SetText($"{_simuManager.doseMg}mg");
 
         // Integer division, e.g. 1000 / 6 shows 166 mg/L.
         _massicConcentration?.SetText($"{(_simuManager.doseMg / 6).ToString("F0")} mg/L");
@@ -321,7 +321,7 @@ public class MainBoard : MonoBehaviour
         _screenToOpen?.SetActive(true);
         // Popups during the animation are shown only outside classroom entry.
         SimuManager.Instance.showPopupDuringAnimation =
-            SimuManager.Instance.entryType == EntryType.Class ? false : true;
+            SimuManager.Instance.entryType != EntryType.Class;
     }
     
     /// <summary>

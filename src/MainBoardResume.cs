@@ -274,8 +274,8 @@ public class MainBoardResume : MonoBehaviour
       
       //Add dose clip.
       
-      if ((SimuManager.Instance.userMainBoardParams.drugType ==
-         DrugType.Patarémacol))
+      if (SimuManager.Instance.userMainBoardParams.drugType ==
+         DrugType.Patarémacol)
       {
          // Needs dosePA to be at least 100. One clip per 100 mg step, e.g. 1000 mg is index 9.
          _clipsToPlay.Add(_pataDoseClips[(SimuManager.Instance.userMainBoardParams.dosePA / 100) - 1]);

@@ -584,8 +584,7 @@ public class Particle : MonoBehaviour
 
     private Assets.Sandbox.OrganPath GetNearestPathToTarget()
     {
-        bool check = _currentPath;
-        if (!check)
+        if (!_currentPath)
         {
             return null;
         }

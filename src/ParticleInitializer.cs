@@ -172,10 +172,9 @@ public class ParticleInitializer : MonoBehaviour
 
     private void SetParticleStartPath()
     {
-        Assets.Sandbox.OrganPath path = _startPaths;
         for (int i = 0; i < _particles.Count; i++)
         {
-            _particles[i].InitWithNewSection(path);
+            _particles[i].InitWithNewSection(_startPaths);
         }
     }
 

@@ -41,7 +41,7 @@ public class PreConclusionScreen : MonoBehaviour
         }
         
         // Example: Pataremacol with a board dose of 500 gives "Pataremacol 500 mg (form name)".
-        _title.SetText($"{SimuManager.Instance.userMainBoardParams.drugType.ToString()} {SimuManager.Instance.userMainBoardParams.dosePA} mg ({GalenicFormNameFromEnum.GetNameFromEnum(SimuManager.Instance.userMainBoardParams.galenicForm)})");
+        _title.SetText($"{SimuManager.Instance.userMainBoardParams.drugType} {SimuManager.Instance.userMainBoardParams.dosePA} mg ({GalenicFormNameFromEnum.GetNameFromEnum(SimuManager.Instance.userMainBoardParams.galenicForm)})");
         _objectiveStateIcon.sprite = (_experienceIsSuccess) ? _successIcon : _failureIcon;
         
 

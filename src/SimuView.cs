@@ -97,7 +97,7 @@ public class SimuView : MonoBehaviour
         _floatingEliValue = 0f;
         
         
-        UpdateSlidersAndText(0f, 0.ToString(), 0f, 0.ToString(), 0f, 0.ToString(), 0f, 0.ToString());
+        UpdateSlidersAndText(0f, "0", 0f, "0", 0f, "0", 0f, "0");
         
         PreComputeGraphicArea();
 

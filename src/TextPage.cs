@@ -90,7 +90,7 @@ public class TextPage : MonoBehaviour
         {
             _pageCircles[i] = Instantiate(_pageCirclePrefab, _pageCircleContainer);
             // Only the first dot starts lit, matching the first page shown.
-            _pageCircles[i].SetActive(i == 0 ? true : false);
+            _pageCircles[i].SetActive(i == 0);
         }
     }
 

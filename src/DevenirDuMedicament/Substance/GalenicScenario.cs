@@ -66,7 +66,7 @@ namespace DevenirDuMedicament.Substance
         public int TotalParticleReleased(int time)
         {
             if (time > 0)
-                return (int)((float)ParticleCount * (TotalPercentageReleased(time) / 100));
+                return (int)(ParticleCount * (TotalPercentageReleased(time) / 100));
             else
                 return 0;
         }
@@ -86,7 +86,7 @@ namespace DevenirDuMedicament.Substance
         public int TotalParticleAbsorbed(int time)
         {
             if(time > 0)
-                return (int)((float)ParticleCount * (TotalPercentageAbsorbed(time) / 100));
+                return (int)(ParticleCount * (TotalPercentageAbsorbed(time) / 100));
             else 
                 return 0;
         }
@@ -108,7 +108,7 @@ namespace DevenirDuMedicament.Substance
         public int TotalParticleDegraded(int time)
         {
             if (time > 0)
-                return (int)((float)ParticleCount * (TotalPercentageDegraded(time) / 100));
+                return (int)(ParticleCount * (TotalPercentageDegraded(time) / 100));
             else
                 return 0;
         }
@@ -127,7 +127,7 @@ namespace DevenirDuMedicament.Substance
         public int TotalParticleEliminated(int time)
         {
             if (time > 0)
-                return (int)((float)ParticleCount * (TotalPercentageEliminated(time) / 100));
+                return (int)(ParticleCount * (TotalPercentageEliminated(time) / 100));
             else
                 return 0;
         }
