@@ -51,7 +51,7 @@ public class Particle : MonoBehaviour
 
     private Vector3 _offset = Vector3.zero;
 
-    private BLINDED_AM_ME.Path_Point _rPoint;
+    private BLINDED_AM_ME.Path_Point _pathPoint;
 
     public float _distanceOnCurrentPath = 0f;
 
@@ -287,7 +287,7 @@ public class Particle : MonoBehaviour
             {
                 _distanceOnCurrentPath = _currentPath.path.TotalDistance;
             }
-            _rPoint = _currentPath.path.path.GetPathPoint(_distanceOnCurrentPath, true);
+            _pathPoint = _currentPath.path.path.GetPathPoint(_distanceOnCurrentPath, true);
             // Calculate random offset movement
 
             _degreesY = Mathf.Repeat(_degreesY + (Time.deltaTime * _degPerSecY), 360.0f);
@@ -311,7 +311,7 @@ public class Particle : MonoBehaviour
 
             // _moveSpeed is used as a lerp factor, so the particle eases toward the path point
             // rather than snapping to it.
-            transform.position = Vector3.Lerp(transform.position, _rPoint.point + _offset, _moveSpeed);
+            transform.position = Vector3.Lerp(transform.position, _pathPoint.point + _offset, _moveSpeed);
 
             ChangeStateFromDistance();
         }
