@@ -62,14 +62,8 @@ public class PopupPanel : MonoBehaviour
     public void Show(string description)
     /******************************************************************************************************************/
     {
-        //Transform text
-        description = Regex.Unescape(description);
-        // Transform data
-        _description?.SetText(description);
-
-        Show();
         // A text without a key, so ClosePopup hides the panel.
-        _data = new DefinitionData { Description = description };
+        Show(new DefinitionData { Description = description });
     }
     /******************************************************************************************************************/
     private void Show()
